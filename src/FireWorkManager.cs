@@ -46,6 +46,7 @@ public class FireWorkManager : MonoBehaviour
         {
             id = id + 1 < fwPoints.Length ? id + 1 : id - 1;
         }
+        preId = id;
         AudioManager.Instance.PlayEffect(fwAudio,true,0.7f);
         GameObject.Instantiate(fwPrefab, fwPoints[id].position, Quaternion.identity);
     }
