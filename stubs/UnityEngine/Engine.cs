@@ -207,7 +207,7 @@ namespace UnityEngine
             }
             foreach (var b in go.GetComponents<MonoBehaviour>())
             {
-                if (!b.awoken)
+                if (!b.awoken && go.activeInHierarchy)
                 {
                     b.awoken = true;
                     behaviours.Add(b);
@@ -260,7 +260,6 @@ namespace UnityEngine
         {
             foreach (var b in go.GetComponents<MonoBehaviour>())
             {
-                StopRoutines(b);
                 behaviours.Remove(b);
                 if (b.awoken)
                 {
