@@ -88,10 +88,7 @@ namespace UnityEngine
             }
             var component = new T { gameObject = this };
             components.Add(component);
-            if (activeInHierarchy)
-            {
-                Engine.Activate(this);
-            }
+            Engine.Activate(this);
             return component;
         }
 
