@@ -151,15 +151,18 @@ public class MIManager : MonoBehaviour
     {
         float fTime = 0;
         float offset = 0;
-        // Replays the clip and swaps in a new material every frame for about 0.1 s while the pan
-        // value oscillates between -1 and 1.
+        // Replays the clip every frame for about 0.1 s while the pan value oscillates between -1
+        // and 1; each image gets its own material once.
         while (fTime < 0.1f)
         {
             AudioManager.Instance.PlayEffect(mGClips[id], true);
             // PingPong over 0..2 minus 1 gives -1..1; at fTime 0.0025 the value is 2*... e.g.
             // fTime*400 = 1 gives offset 0.
             offset = Mathf.PingPong(fTime * 20 * 20, 2f) - 1;
-            gitaImgs[id].material = new Material(Shader.Find("CustomEffect/Pan"));
+            if (gitaImgs[id].material == gitaImgs[id].defaultMaterial)
+            {
+                gitaImgs[id].material = new Material(Shader.Find("CustomEffect/Pan"));
+            }
             gitaImgs[id].material.SetFloat("_Value", offset);
             yield return null;
             fTime += Time.deltaTime;
@@ -275,6 +278,7 @@ public class MIManager : MonoBehaviour
     {
         AudioManager.Instance.PlayBtnAudio();
         sheetIndex = 0;
+        StopCoroutine("AutoPlaying");
         StartCoroutine("AutoPlaying");
     }
 

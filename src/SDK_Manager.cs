@@ -29,9 +29,9 @@ public class SDK_Manager : MonoBehaviour
         }
 
 
-        // The Android bridge is built on every Awake, even for a duplicate that is being
-        // destroyed.
-        sdk = new SdkForAndroid();
+        // The Android bridge, or the logging SdkBase off Android, is built on every Awake, even for
+        // a duplicate that is being destroyed.
+        sdk = Application.platform.Equals(RuntimePlatform.Android) ? new SdkForAndroid() : new SdkBase();
         ConfuseCode();
     }
     public void ShowBanner()

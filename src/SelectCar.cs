@@ -161,8 +161,8 @@ public class SelectCar : MonoBehaviour
         unlockDialog.SetActive(true);
         // Stays set until CloseUnlockDialog, so no other car can be clicked meanwhile.
         isOperating = true;
-        // The coin button is enabled only when the balance is above 30.
-        if (PlayerData.Instance.Coin > 30)
+        // The coin button is enabled only when the balance covers the 30 coins.
+        if (PlayerData.Instance.Coin >= 30)
         {
             btnCost.interactable = true;
         }

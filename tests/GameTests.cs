@@ -91,9 +91,9 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void UnlockDialog_CostNeedsMoreThan30Coins_BackIgnoredWhileOpen_FreeShowsTheVideo()
+    public void UnlockDialog_CostNeeds30Coins_BackIgnoredWhileOpen_FreeShowsTheVideo()
     {
-        PlayerData.Instance.Coin = 30;
+        PlayerData.Instance.Coin = 29;
         Do("click Start", "wait 0.6", "click Car2");
         Assert.False(Program.Find("Cost").GetComponent<Button>().interactable);
         Do("back", "wait 1.5");
@@ -103,7 +103,7 @@ public class GameTests : IDisposable
         Do("click Car2", "click Free");
         Assert.Contains("activity: showVideoStatic", Out);
         Assert.Equal("car2-unlocked", Facade(2));
-        Assert.Equal(30, PlayerData.Instance.Coin);
+        Assert.Equal(29, PlayerData.Instance.Coin);
     }
 
     [Fact]
@@ -182,7 +182,7 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void Instruments_Piano0ForCar0_KeyPlays_AutoPlaysTheSheetThenTheHandTip_CloseGivesDrivingBack()
+    public void Instruments_Piano0ForCar0_KeyPlays_AutoPlaysTheSheetThenTheHandTip_AutoAgainRestarts_CloseGivesDrivingBack()
     {
         ToGame(0);
         Do("hold 4.2", "click Door");
@@ -193,7 +193,7 @@ public class GameTests : IDisposable
         Assert.True(Program.Find("Key3").transform.Find("Effect").GetComponent<Image>().enabled);
         int sheet = Enumerable.Range(0, 4).Single(i => Shown("Sheet" + i));
         int steps = new[] { MIManager.MusicSheet.pug, MIManager.MusicSheet.smallStar, MIManager.MusicSheet.painter, MIManager.MusicSheet.bee }[sheet].Length;
-        Do("click Auto", "wait " + (steps * 0.5 - 0.2));
+        Do("click Auto", "wait 1", "click Auto", "wait " + (steps * 0.5 - 0.2));
         Assert.False(Shown("HandTips"));
         Do("wait 0.4");
         Assert.True(Shown("HandTips"));

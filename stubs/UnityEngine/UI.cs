@@ -12,7 +12,13 @@ namespace UnityEngine.UI
 
         public Color color { get; set; } = new Color(1, 1, 1, 1);
 
-        public Material material { get; set; }
+        private static readonly Material uiDefault = new Material(new Shader { name = "UI/Default" });
+
+        private Material assigned;
+
+        public Material material { get => assigned ?? defaultMaterial; set => assigned = value; }
+
+        public Material defaultMaterial => uiDefault;
 
         public bool raycastTarget { get; set; } = true;
 
