@@ -33,7 +33,7 @@ public class FireWorkManager : MonoBehaviour
         count = 0;
     }
 
-    public void LightFirework() => StartCoroutine(Excute());
+    public void LightFirework() => StartCoroutine(Execute());
 
     /// <summary>
     /// Avoids firing twice in a row at the same point by shifting to a neighbour; with one point
@@ -51,7 +51,7 @@ public class FireWorkManager : MonoBehaviour
         GameObject.Instantiate(fwPrefab, fwPoints[id].position, Quaternion.identity);
     }
 
-    private IEnumerator Excute()
+    private IEnumerator Execute()
     {
         // count is shared, so a second LightFirework while one is running shortens both runs
         // toward maxCount total.

@@ -14,10 +14,10 @@ public class HideSlaphForAndroid : MonoBehaviour
 
     void Start()
     {
-        StartCoroutine(LoadSence());
+        StartCoroutine(HideSplashLater());
     }
 
-    private IEnumerator LoadSence()
+    private IEnumerator HideSplashLater()
     {
         // Waits one frame, then 0.5 s more before hiding the splash.
         yield return 0;

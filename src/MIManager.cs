@@ -126,7 +126,7 @@ public class MIManager : MonoBehaviour
     }
 
     // 钢琴1的初始化
-    private void InitPaino1()
+    private void InitPiano1()
     {
         for (int i = 0; i < piano1Effects.Length; i++)
         {
@@ -202,7 +202,7 @@ public class MIManager : MonoBehaviour
                 InitPiano0();
                 break;
             case 1:
-                InitPaino1();
+                InitPiano1();
                 break;
             case 2:
                 //吉他不需要初始化
