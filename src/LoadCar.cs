@@ -147,7 +147,7 @@ public class LoadCar :MonoBehaviour ,IPointerDownHandler,IDragHandler,IPointerUp
             partFlag = 1; 
         }
         // The source piece hides while dragged and comes back if the drop misses.
-        selectPartImg.enabled=(false);
+        selectPartImg.enabled = false;
 
     }
     
@@ -220,7 +220,7 @@ public class LoadCar :MonoBehaviour ,IPointerDownHandler,IDragHandler,IPointerUp
         else
         {
             // Dropped anywhere but the outline: the piece returns.
-            selectPartImg.enabled=(true);
+            selectPartImg.enabled = true;
         }
         partFlag = -1;
     }
