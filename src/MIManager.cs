@@ -156,8 +156,7 @@ public class MIManager : MonoBehaviour
         while (fTime < 0.1f)
         {
             AudioManager.Instance.PlayEffect(mGClips[id], true);
-            // PingPong over 0..2 minus 1 gives -1..1; at fTime 0.0025 the value is 2*... e.g.
-            // fTime*400 = 1 gives offset 0.
+            // PingPong over 0..2 minus 1 sweeps the pan from -1 to 1 and back every 0.01 s.
             offset = Mathf.PingPong(fTime * 20 * 20, 2f) - 1;
             if (gitaImgs[id].material == gitaImgs[id].defaultMaterial)
             {
